@@ -1,0 +1,6 @@
+[global::Prefab("GameEngineDebugSupport")]
+public class GameEngineDebugSupport : GameEngineSingleton<GameEngineDebugSupport>
+{
+	public bool debugAnalytics;
+	public bool sendAnalyticsInEditorMode;
+}
