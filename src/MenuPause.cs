@@ -36,7 +36,7 @@ public class MenuPause : Menu
         {
             // Lines are sets won, points, power shots, service winners, net, out, good blocks, bad
             // blocks; the label column must list them in this order.
-            stats[t - 1].text = game.stat_setswon[t].ToString() + "\n" + game.Points(t == 1 ? Game.Team.T1 : Game.Team.T2) + "\n" + game.stat_powershot[t] + "\n" + game.stat_servicewinners[t] + "\n" + game.stat_net[t] + "\n" + game.stat_out[t] + "\n" + game.stat_blockgood[t] + "\n" + game.stat_blockbad[t];
+            stats[t - 1].text = game.stat_setswon[t].ToString() + "\n" + game.Points(t == 1 ? Game.Team.Team1 : Game.Team.Team2) + "\n" + game.stat_powershot[t] + "\n" + game.stat_servicewinners[t] + "\n" + game.stat_net[t] + "\n" + game.stat_out[t] + "\n" + game.stat_blockgood[t] + "\n" + game.stat_blockbad[t];
         }
 
         // After a finished match dontPause is set, so the stats screen opens without pausing the
