@@ -26,6 +26,8 @@ namespace UnityEngine
 			Time.realtimeSinceStartup = Time.timeSinceLevelLoad = Time.deltaTime = 0;
 			Time.timeScale = 1;
 			Input.touches = new Touch[0];
+			Screen.width = 1920;
+			Screen.height = 1080;
 			AudioSource.played.Clear();
 		}
 
