@@ -106,8 +106,8 @@ public class StickTests
 	{
 		MatchScene scene = Match.Build();
 		scene.players[0].pos3d = scene.players[0].runTo = new Vector3(-20, 0, 20);
-		scene.players[2].pos3d = new Vector3(-3, 0, -20);
-		scene.players[2].runTo = new Vector3(20, 0, 0);
+		scene.players[2].pos3d = scene.players[2].runTo = new Vector3(-3, 0, -20);
+		scene.players[3].pos3d = scene.players[3].runTo = new Vector3(20, 0, 0);
 
 		Engine.Frame(1 / 60f);
 
@@ -115,7 +115,7 @@ public class StickTests
 		Assert.Equal(Game.halfZ * 1.2f, scene.players[0].pos3d.z, 2);
 		Assert.Equal(0.5f, scene.players[2].pos3d.x, 2);
 		Assert.Equal(-Game.halfZ * 1.2f, scene.players[2].pos3d.z, 2);
-		Assert.Equal(Game.halfX * 1.2f, scene.players[2].runTo.x);
+		Assert.Equal(Game.halfX * 1.2f, scene.players[3].pos3d.x, 2);
 	}
 
 	[Fact]
