@@ -111,7 +111,7 @@ public static class Program
 		Input.touches = new Touch[touches.Length / 2];
 		for (int i = 0; i < Input.touches.Length; i++)
 		{
-			Input.touches[i] = new Touch { fingerId = i, position = (Vector2)touches[i * 2], phase = (TouchPhase)touches[i * 2 + 1] };
+			Input.touches[i] = new Touch { position = (Vector2)touches[i * 2], phase = (TouchPhase)touches[i * 2 + 1] };
 		}
 		Engine.Frame(1 / 60f);
 		Console.WriteLine("touches {0}: button1 {1,2} button2 {2,2} joy {3}", Input.touches.Length, Joypad.button1, Joypad.button2, Joypad.joy);

@@ -72,7 +72,7 @@ namespace UnityEngine
 				}
 			}
 			clone.AwakeAll();
-			return (T)(map.ContainsKey(original) ? map[original] : clone);
+			return (T)map[original];
 		}
 
 		private static GameObject Clone(GameObject source, Transform parent, Dictionary<Object, Object> map)
@@ -158,10 +158,6 @@ namespace UnityEngine
 		internal static readonly List<GameObject> all = new List<GameObject>();
 		internal readonly List<Component> components = new List<Component>();
 		internal bool keptOnLoad;
-
-		public GameObject() : this("New Game Object")
-		{
-		}
 
 		/// <summary>
 		/// As in Unity, naming typeof(RectTransform) gives the object a RectTransform.
